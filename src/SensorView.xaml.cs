@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace HILSim
+{
+    /// <summary>
+    /// SensorView.xaml 的交互逻辑
+    /// </summary>
+    public partial class SensorView : UserControl
+    {
+
+        /// <summary>
+        /// No InitializeComponent call here, so the XAML content is never loaded.
+        /// </summary>
+        public SensorView()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace HILSim
+{
+    /// <summary>
+    /// VelocityView.xaml 的交互逻辑
+    /// </summary>
+    public partial class VelocityView : UserControl
+    {
+
+        /// <summary>
+        /// No InitializeComponent call here, so the XAML content is never loaded.
+        /// </summary>
+        public VelocityView()
+        {
+        }
+    }
+}
