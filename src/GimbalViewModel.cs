@@ -2,8 +2,6 @@ using Component.UAV;
 using Component.UObject;
 using HostShare;
 using HostShare.UAV;
-using HostShare.UAV.ViewModel;
-using HostShare.OnlineLink;
 using Stylet;
 using StyletIoC;
 using System;

@@ -1,4 +1,3 @@
-using HostShare.OnlineLink;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;

@@ -1,15 +1,14 @@
 using System.Text;
 using StyletIoC;
 using Stylet;
-using Stylet.Logging;
 using System;
 using Component.UAV;
 using HostShare;
 using HostShare.UAV;
-using Component.Share;
-using Component.GIS;
+using HILSim.Component.Share;
+using HILSim.Component.GIS;
 using Component.TPLink;
-using Component.Sim;
+using HILSim.Component.Sim;
 using HILSim.AerosimRC;
 using HILSim.TSimX;
 

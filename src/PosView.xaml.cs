@@ -9,10 +9,11 @@ namespace HILSim
     public partial class PosView : UserControl
     {
         /// <summary>
-        /// No InitializeComponent call here, so the XAML content is never loaded.
+        /// Code-behind for the position view.
         /// </summary>
         public PosView()
         {
+            InitializeComponent();
         }
     }
 }

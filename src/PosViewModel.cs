@@ -38,9 +38,9 @@ namespace HILSim
         /// </summary>
         internal void Render(SimData simData)
         {
-            Sim.VelX = simData.VelX;
-            Sim.VelY = simData.VelY;
-            Sim.VelZ = simData.VelZ;
+            Sim.PosX = simData.PosX;
+            Sim.PosY = simData.PosY;
+            Sim.PosZ = simData.PosZ;
         }
     }
 }

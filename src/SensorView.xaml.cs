@@ -10,10 +10,11 @@ namespace HILSim
     {
 
         /// <summary>
-        /// No InitializeComponent call here, so the XAML content is never loaded.
+        /// Code-behind for the sensor view.
         /// </summary>
         public SensorView()
         {
+            InitializeComponent();
         }
     }
 }

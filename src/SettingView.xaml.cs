@@ -9,10 +9,11 @@ namespace HILSim
     public partial class SettingView : MetroWindow
     {
         /// <summary>
-        /// No InitializeComponent call here, so the XAML window content is never loaded.
+        /// Code-behind for the settings window.
         /// </summary>
         public SettingView()
         {
+            InitializeComponent();
         }
     }
 }

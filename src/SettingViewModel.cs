@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using Component.GIS;
+using HILSim.Component.GIS;
 using HostShare;
 using Stylet;
 using StyletIoC;

@@ -82,13 +82,14 @@ internal class AeroSimRC : SimBase
         // interval between packets.
         PerfTmr.Stop();
 
-        _fromSimData = pData.BytesToStruct<DataFromPlugIn>(0,dataLen);
-        // Packets with the wrong magic number or length are dropped; the data is parsed before the
-        // check, so a bad packet still overwrites _fromSimData.
-        if (_fromSimData.magicNum!= 0x4153494D || dataLen!=Marshal.SizeOf(_fromSimData))
+        var fromSimData = pData.BytesToStruct<DataFromPlugIn>(0,dataLen);
+        // Packets with the wrong magic number or length are dropped before they replace
+        // _fromSimData.
+        if (fromSimData.magicNum!= 0x4153494D || dataLen!=Marshal.SizeOf(fromSimData))
         {
             return;
         }
+        _fromSimData = fromSimData;
 
         // Below twice the current sonar altitude and at small tilt, sonar altitude becomes the
         // slant range along the tilted axis. For example, AGL 4 with roll 0.3 gives about 4.18. It
