@@ -33,24 +33,17 @@ namespace Component.UObject
             {
                 lock (_objects)
                 {
-                    if (!_objects.TryGetValue(name, out var obj)) _objects[name] = obj = new UObject(name);
+                    if (!_objects.TryGetValue(name, out var obj)) _objects[name] = obj = new UObject();
                     return obj;
                 }
             }
         }
     }
 
-    /// <summary>A named object of field values.</summary>
+    /// <summary>An object of named field values.</summary>
     public class UObject
     {
         private readonly Dictionary<string, object> _fields = new();
-
-        public UObject(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
 
         public object this[string field]
         {

@@ -9,7 +9,7 @@ namespace Stylet;
 
 public class ActionExtension : MarkupExtension
 {
-    public string Method { get; set; }
+    public string Method { get; }
 
     public ActionExtension(string method)
     {

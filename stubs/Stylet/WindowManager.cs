@@ -32,7 +32,6 @@ public class WindowManager : IWindowManager
         window.DataContext = viewModel;
         if (viewModel is Screen screen)
         {
-            window.Title = screen.DisplayName;
             screen.CloseRequested += result =>
             {
                 if (isDialog) window.DialogResult = result;

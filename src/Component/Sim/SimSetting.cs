@@ -20,7 +20,7 @@ public class SimSetting
     /// </summary>
     public void UpdateOrigin(double x, double y, double z)
     {
-        var moved = GeoUtils.Offset(new AbsPos(Origin.Lon, Origin.Lat, Origin.Alt), x, y, z);
+        var moved = GeoUtils.Offset(Origin, x, y, z);
         Origin = new LatLonAlt(moved.Lat, moved.Lng, moved.Alt);
     }
 }

@@ -1,18 +1,15 @@
+using HILSim.Component.GIS;
+
 namespace HILSim.Component.Sim.Model;
 
 /// <summary>
-/// Latitude and longitude in degrees, altitude in metres.
+/// A geographic position given latitude first; Lon is its longitude.
 /// </summary>
-public class LatLonAlt
+public class LatLonAlt : AbsPos
 {
-    public LatLonAlt(double lat, double lon, double alt)
+    public LatLonAlt(double lat, double lon, double alt) : base(lon, lat, alt)
     {
-        Lat = lat;
-        Lon = lon;
-        Alt = alt;
     }
 
-    public double Lat { get; }
-    public double Lon { get; }
-    public double Alt { get; }
+    public double Lon => Lng;
 }

@@ -16,13 +16,13 @@ public class Sensors
     private static readonly Vec3 EarthField = new Vec3(0.25, 0, 0.43);
 
     private readonly Multirotor _vehicle;
-    private readonly AbsPos _origin;
+    private readonly LatLonAlt _origin;
     private readonly Atmospheric _atmospheric = new Atmospheric();
 
     public Sensors(Multirotor vehicle, LatLonAlt origin)
     {
         _vehicle = vehicle;
-        _origin = new AbsPos(origin.Lon, origin.Lat, origin.Alt);
+        _origin = origin;
     }
 
     /// <summary>
@@ -65,12 +65,12 @@ public class Sensors
 public class GNSSReport
 {
     public readonly LatLonAlt position;
-    public readonly Vec3 velocity;
+    private readonly Vec3 _velocity;
 
     public GNSSReport(LatLonAlt position, Vec3 velocity)
     {
         this.position = position;
-        this.velocity = velocity;
+        _velocity = velocity;
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ public class GNSSReport
     /// </summary>
     public double GetCourse()
     {
-        var deg = Math.Atan2(velocity.Y, velocity.X) * 180 / Math.PI;
+        var deg = Math.Atan2(_velocity.Y, _velocity.X) * 180 / Math.PI;
         return deg < 0 ? deg + 360 : deg;
     }
 }

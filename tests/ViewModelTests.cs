@@ -5,7 +5,7 @@ using static HILSim.Tests.Host;
 
 namespace HILSim.Tests;
 
-public class ScreenTests
+public class ViewModelTests
 {
     [Fact]
     public void Live_displays_copy_the_simulators_values_and_notify_each()
