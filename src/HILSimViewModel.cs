@@ -25,6 +25,7 @@ namespace HILSim
         private readonly IWindowManager _winManager;
         private bool _isClosing = false;
         private SimBase _simulator;
+        private UAVItem _simUAV;
         private MicroTimer _tmrSndZPack;
         /// <summary>
         /// Zero means no HIL telemetry has been received yet; StopSimulate resets it so the next
@@ -228,6 +229,7 @@ namespace HILSim
                 }
                 simSetting.UpdateOrigin(setting.PosX, setting.PosY, setting.PosZ);
 
+                _simulator?.Dispose();
                 _simulator = new TSimXProxy(simSetting);
             }
             else
@@ -259,8 +261,10 @@ namespace HILSim
             }
 
             // Handlers are attached only after the link and simulator checks pass, so a failed
-            // start leaves nothing subscribed.
+            // start leaves nothing subscribed, and only once on the link that StopSimulate detaches.
+            uav.Link.TlmRcvEvent -= OnTlmReceived;
             uav.Link.TlmRcvEvent += OnTlmReceived;
+            _simUAV = uav;
             _simulator.RcvSimPacketEvent += OnRcvSimPacket;
 
             InitTimers();
@@ -288,7 +292,7 @@ namespace HILSim
                 _tmrSndZPack.TimerElapsed -= OnSndZPackTmrElapsed;
             }
 
-            UAVItem uav = _container.Get<UAVAdmin>().CurrUAV;
+            UAVItem uav = _simUAV;
             if (uav?.Link != null)
             {
                 uav.Link.TlmRcvEvent -= OnTlmReceived;
