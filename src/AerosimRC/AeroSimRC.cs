@@ -47,8 +47,7 @@ internal class AeroSimRC : SimBase
     internal static bool AeroSimIsRun()
     {
         // The process name must match exactly, or Setup refuses to connect.
-        var vStrProccessName="AeroSIM-RC";
-        return  (Process.GetProcessesByName(vStrProccessName).Length!=0);
+        return  (Process.GetProcessesByName("AeroSIM-RC").Length!=0);
     }
 
 
