@@ -417,11 +417,11 @@ namespace HILSim
             // being taken from the autopilot.
             if (!_simData.OutputOverride)
             {
-                _simData.OutputCh[0] = (int)lnk.TlmHil.Aileron;
-                _simData.OutputCh[1] = (int)lnk.TlmHil.Elevator;
+                _simData.OutputCh[0] = lnk.TlmHil.Aileron;
+                _simData.OutputCh[1] = lnk.TlmHil.Elevator;
                 // Throttle is mapped linearly, e.g. 1000 becomes 1000 and 1500 becomes 2000.
                 _simData.OutputCh[2] = lnk.TlmHil.Throttle * 2 - 1000;
-                _simData.OutputCh[3] = (int)lnk.TlmHil.Rudder;
+                _simData.OutputCh[3] = lnk.TlmHil.Rudder;
             }
 
             _simulator?.Write(_simData);

@@ -198,9 +198,9 @@ internal class AeroSimRC : SimBase
         //大气参数
         _mAtmospheric.SimpleAtmosphere(simData.Alt / 1000.0f, out _, out _, out _);
         //仿真环境下，确保高度和大气压的单调性
-        simData.SPress = (float) _mAtmospheric.air_pressure_from_alt(simData.Alt);
+        simData.SPress = _mAtmospheric.air_pressure_from_alt(simData.Alt);
         // Uses pressure computed from altitude, so the ratio matches the pressure sensor value.
-        var eas2tas = (float)_mAtmospheric.air_get_eas2tas(simData.Alt, simData.SPress);
+        var eas2tas = _mAtmospheric.air_get_eas2tas(simData.Alt, simData.SPress);
 
         //速度
         simData.VelX = _fromSimData.velY*eas2tas;
