@@ -239,7 +239,7 @@ namespace HILSim
             if (H < 11)
             {
                 //Troposphere
-                theta = (288.15f - 6.5f * H) / 288.15f;//Temperature ratio θ
+                theta = (STANDARD_AIR_TEMPERATURE - 6.5f * H) / STANDARD_AIR_TEMPERATURE;//Temperature ratio θ
                 // The exponent is g*M/(R*L) for 6.5 K/km.
                 delta = (float)Math.Pow(theta, 5.2558761411369f);//Pressure ratio δ
             }
