@@ -83,16 +83,16 @@ namespace HILSim
                 // running.
                 if (currUAV is null) return;
                 if (currUAV.Link is null) return;
-                var uobjTgt1 = currUAV.Admin["UObjGimbal"];
-                uobjTgt1["Roll"] = 0;
+                var uobjGimbal = currUAV.Admin["UObjGimbal"];
+                uobjGimbal["Roll"] = 0;
                 // The angles are truncated to short, so fractional parts are dropped and values
                 // outside the short range wrap around.
-                uobjTgt1["Pitch"] = (short)PitchVal;
-                uobjTgt1["Yaw"] = (short)YawVal;
-                uobjTgt1["TraceEn"] = (byte)(TraceEn ? 1 : 0);
+                uobjGimbal["Pitch"] = (short)PitchVal;
+                uobjGimbal["Yaw"] = (short)YawVal;
+                uobjGimbal["TraceEn"] = (byte)(TraceEn ? 1 : 0);
                 // Sent without acknowledgement, and the next tick resends the current state
                 // anyway.
-                currUAV.Link.SendCmdSetUObj(uobjTgt1, false);  //不需确认
+                currUAV.Link.SendCmdSetUObj(uobjGimbal, false);  //不需确认
             };
         }
 
