@@ -335,13 +335,13 @@ namespace HILSim
             if (!uav.Link.IsOpened)
                 return;
 
-            int varType = _zPackTypeTab[_zTypeIndex];
+            int zPackType = _zPackTypeTab[_zTypeIndex];
             // Wraps back to 0 after the last entry, so the schedule repeats indefinitely.
             _zTypeIndex = (_zTypeIndex + 1) % _zPackTypeTab.Length;
 
             _simulator.Read(ref _simData);
 
-            if (0 == varType)
+            if (0 == zPackType)
             {
                 ZPackSen zpack = new ZPackSen
                 {
@@ -356,7 +356,7 @@ namespace HILSim
                 };
                 uav.Link.SendZPackSen(zpack);
             }
-            else if(1 == varType)
+            else if(1 == zPackType)
             {
                 ZPackAPV zpack = new ZPackAPV
                 {
@@ -372,7 +372,7 @@ namespace HILSim
                 };
                 uav.Link.SendZPackAPV(zpack);
             }
-            else if(2 == varType)
+            else if(2 == zPackType)
             {
                 // Satellite count and DOP are random values within fixed ranges, so the GNSS fix
                 // varies from packet to packet.
